@@ -628,6 +628,12 @@ public class GameState : MonoBehaviour
 		}
 		gameOverOn = true;
 		player.levelEnded = true;
+		StartCoroutine (ShowGameOver ());
+	}
+
+	IEnumerator ShowGameOver () {
+		// the ball that ended the game counts its points first
+		yield return null;
 		if (currentGameState == gameState.TimeTrialGame) {
 			RecordBest (ref bestScoreTimeTrial);
 		} else if (currentGameState == gameState.ChallengeGame) {
