@@ -116,6 +116,13 @@ public static class Program
 		return string.Empty;
 	}
 
+	/// <summary>An object's name after its parents' below the canvas.</summary>
+	static string PathOf (Transform _transform)
+	{
+		Transform parent = _transform.parent;
+		return parent == null || parent.name == "UIGame" ? _transform.name : PathOf (parent) + "/" + _transform.name;
+	}
+
 	/// <summary>What the screen shows: open screens, the game's figures, every shown text, and what the outside services last did.</summary>
 	public static string Show ()
 	{
@@ -131,7 +138,7 @@ public static class Program
 		foreach (GameObject go in Host.Objects) {
 			Text text = go.GetComponent<Text> ();
 			if (go.activeInHierarchy && text != null && text.enabled && text.text.Length > 0) {
-				screen.AppendLine ("  " + go.name + ": " + text.text.Replace ("\n", " / "));
+				screen.AppendLine ("  " + PathOf (go.transform) + ": " + text.text.Replace ("\n", " / "));
 			}
 		}
 		foreach (var action in Host.lastActions) {
