@@ -661,6 +661,7 @@ public class GameState : MonoBehaviour
 		pause.gameObject.SetActive (false);
 		mainMenu.gameObject.SetActive (false);
 		GameOverPanel.SetActive (false);
+		DiamondWrapper.SetActive (false);
 		pauseButton.SetActive (true);
 		pauseButtonText.GetComponent<Text> ().text = "II";
 		foreach (GameObject ball in balls) {
@@ -760,12 +761,14 @@ public class GameState : MonoBehaviour
 		return AdService.IsReady ();
 	}
 
+	/// <summary>Shares the score with the in-game screenshot.</summary>
 	public void Share () {
-		if (canRecord && recordingOn && recordingReady) {
-			Everyplay.ShowSharingModal ();
-		} else {
-			ShareService.Share (currentPoints.ToString (), inGamescreenshotRenderTexture);
-		}
+		ShareService.Share (GetLocalisedString (42) + " " + currentPoints, inGamescreenshotRenderTexture);
+	}
+
+	/// <summary>Shares the recorded replay.</summary>
+	public void ShareReplay () {
+		Everyplay.ShowSharingModal ();
 	}
 	#endregion
 
@@ -909,14 +912,17 @@ public class GameState : MonoBehaviour
 		SaveBase ();
 	}
 
+	/// <summary>Settings take the main menu's place, which shows again in the chosen language.</summary>
 	public void SettingsShow () {
 		settingsOn = true;
+		mainMenu.gameObject.SetActive (false);
 		settings.gameObject.SetActive (true);
 	}
 
 	public void SettingsClose () {
 		settingsOn = false;
 		settings.gameObject.SetActive (false);
+		mainMenu.gameObject.SetActive (true);
 		SaveBase ();
 	}
 
