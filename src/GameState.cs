@@ -413,6 +413,14 @@ public class GameState : MonoBehaviour
 		return ids.Length > 0 ? ids [UnityEngine.Random.Range (0, ids.Length)] : -1;
 	}
 
+	static int RandomUnlockedBall () {
+		return RandomOf (shopItems.Values.Where (item => item.id > 0 && item.unlocked).Select (item => item.id));
+	}
+
+	static int RandomUnlockedCharacter () {
+		return RandomOf (characterItems.Values.Where (item => item.id > 0 && item.unlocked).Select (item => item.id));
+	}
+
 	public int PickRandomLockedBallIndex () {
 		return RandomOf (shopItems.Values.Where (item => item.id >= 2 && item.id <= 75 && !item.unlocked).Select (item => item.id));
 	}
@@ -679,10 +687,10 @@ public class GameState : MonoBehaviour
 		SetFever (0);
 		UpdateCurrentWeather ();
 		if (randomBall) {
-			currentBallId = RandomOf (shopItems.Values.Where (item => item.id > 0 && item.unlocked).Select (item => item.id));
+			currentBallId = RandomUnlockedBall ();
 		}
 		if (randomCharacter) {
-			currentCharacter = RandomOf (characterItems.Values.Where (item => item.id > 0 && item.unlocked).Select (item => item.id));
+			currentCharacter = RandomUnlockedCharacter ();
 		}
 		UpdateCurrentBallImage ();
 		UpdateCurrentCharacterAndEnvironment ();
@@ -857,6 +865,7 @@ public class GameState : MonoBehaviour
 		pause.gameObject.SetActive (false);
 		gameOver.gameObject.SetActive (false);
 		GameOverPanel.SetActive (true);
+		DiamondWrapper.SetActive (false);
 		pauseButton.SetActive (false);
 		mainMenu.gameObject.SetActive (true);
 	}
@@ -872,7 +881,7 @@ public class GameState : MonoBehaviour
 		ShopItem item = shopItems [shop.selectedBallIndex];
 		if (item.unlocked) {
 			randomBall = item.id == 0;
-			currentBallId = randomBall ? RandomOf (shopItems.Values.Where (ball => ball.id > 0 && ball.unlocked).Select (ball => ball.id)) : item.id;
+			currentBallId = randomBall ? RandomUnlockedBall () : item.id;
 			UpdateCurrentBallImage ();
 		}
 		shopOn = false;
@@ -889,7 +898,7 @@ public class GameState : MonoBehaviour
 		CharacterItem item = characterItems [characters.selectedCharacter];
 		if (item.unlocked) {
 			randomCharacter = item.id == 0;
-			currentCharacter = randomCharacter ? RandomOf (characterItems.Values.Where (character => character.id > 0 && character.unlocked).Select (character => character.id)) : item.id;
+			currentCharacter = randomCharacter ? RandomUnlockedCharacter () : item.id;
 			UpdateCurrentCharacterAndEnvironment ();
 		}
 		charactersOn = false;
