@@ -144,6 +144,7 @@ public static class Program
 		foreach (var action in Host.lastActions) {
 			screen.AppendLine (action.Key + ": " + action.Value);
 		}
+		Host.lastActions.Remove ("audio");
 		return screen.ToString ();
 	}
 }

@@ -27,6 +27,13 @@ public static class Scene
 		Screen.SetResolution (640, 1136, false);
 		Physics2D.gravity = new Vector2 (0, gravity);
 		basketLayer = LayerMask.NameToLayer ("Basket");
+		// The project's layer collisions: the ball just shot and the decided balls keep out of the other balls' way.
+		string[] ballLayers = { "UndecidedBall", "LastBall", "DecidedBall" };
+		foreach (string passing in new[] { "LastBall", "DecidedBall" }) {
+			foreach (string ball in ballLayers) {
+				Physics2D.IgnoreLayerCollision (LayerMask.NameToLayer (passing), LayerMask.NameToLayer (ball));
+			}
+		}
 		RegisterPrefabs ();
 		Host.BeginLoad ();
 

@@ -39,10 +39,10 @@ public abstract class GameTest : IDisposable
 		Host.Run (_seconds);
 	}
 
-	/// <summary>A press that peaks the ball `_drop` above the hoop and drops it through, allowing for the wind.</summary>
-	protected string Shoot (float _drop = 3)
+	/// <summary>A press that peaks the ball `_drop` above the hoop and drops it through, allowing for the wind; or `_past` further right.</summary>
+	protected string Shoot (float _drop = 3, float _past = 0)
 	{
-		Vector2 hoop = player.basket.GetComponent<BasketScript> ().basketPos.position;
+		Vector2 hoop = (Vector2)player.basket.GetComponent<BasketScript> ().basketPos.position + new Vector2 (_past, 0);
 		Vector2 start = player.shootStart.position;
 		float g = -Physics2D.gravity.y, wind = Physics2D.gravity.x;
 		float up = Mathf.Sqrt (2 * (hoop.y + _drop - start.y) / g), down = Mathf.Sqrt (2 * _drop / g);

@@ -26,6 +26,36 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
+	public void AShotOffTheBackboardScoresOneWithTheWoodSound ()
+	{
+		Launch (false, 2);
+		for (int i = 0; i < 5; i++) {
+			int points = state.currentPoints;
+			Host.lastActions.Remove ("audio");
+			Shoot (3, 1.3f + 0.08f * i);
+			Wait (2.5f);
+			Assert.Equal (points + 1, state.currentPoints);
+			Assert.Contains ("basket-wood", Host.lastActions ["audio"]);
+		}
+		Assert.Equal (0, player.cleanShots);
+	}
+
+	[Fact]
+	public void ABallThatScoredIsNoObstacleToTheNextShot ()
+	{
+		Launch ();
+		Shoot ();
+		Wait (2);
+		GameObject scored = player.lastBallObject;
+		scored.GetComponent<Rigidbody2D> ().isKinematic = true;
+		scored.transform.position = player.basket.GetComponent<BasketScript> ().basketPos.position + new Vector3 (0, 1.5f, 0);
+		Shoot ();
+		Wait (2);
+		Assert.Equal (6, state.currentPoints);
+		Assert.Equal (2, player.cleanShots);
+	}
+
+	[Fact]
 	public void EndingAGameKeepsTheBestScoreAndCelebratesOnlyBeatingAnEarlierOne ()
 	{
 		Launch ();

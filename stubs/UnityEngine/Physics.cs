@@ -1,6 +1,7 @@
 // Stand-in for the engine's 2D physics: bodies move under gravity and forces at each fixed step,
 // circles and axis-aligned boxes meet, a new overlap sends OnTriggerEnter2D or OnCollisionEnter2D
-// to both objects, and a solid hit bounces the body back along the normal. Joints are data only.
+// to both objects, and a solid hit bounces the body back along the normal. Layers set to ignore
+// each other never meet. Joints are data only.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -108,11 +109,25 @@ namespace UnityEngine
 		public static Vector2 gravity = new Vector2 (0, -9.81f);
 		const float touching = 0.01f, maxMove = 0.1f;
 		static HashSet<long> contacts = new HashSet<long> ();
+		/// <summary>For each layer, the layers it does not meet (the project's layer collision setting).</summary>
+		static int[] ignoredLayers = new int[32];
 
 		internal static void Reset ()
 		{
 			gravity = new Vector2 (0, -9.81f);
 			contacts.Clear ();
+			ignoredLayers = new int[32];
+		}
+
+		public static void IgnoreLayerCollision (int _layer1, int _layer2, bool _ignore = true)
+		{
+			if (_ignore) {
+				ignoredLayers [_layer1] |= 1 << _layer2;
+				ignoredLayers [_layer2] |= 1 << _layer1;
+			} else {
+				ignoredLayers [_layer1] &= ~(1 << _layer2);
+				ignoredLayers [_layer2] &= ~(1 << _layer1);
+			}
 		}
 
 		struct Contact
@@ -206,7 +221,7 @@ namespace UnityEngine
 					body.transform.position += (Vector3)(body.velocity * (_dt / steps));
 					foreach (Collider2D mine in own) {
 						foreach (Collider2D other in colliders) {
-							if (other.gameObject != body.gameObject) {
+							if (other.gameObject != body.gameObject && (ignoredLayers [mine.gameObject.layer] & 1 << other.gameObject.layer) == 0) {
 								Meet (body, mine, other, now, messages);
 							}
 						}
@@ -227,18 +242,23 @@ namespace UnityEngine
 				return;
 			}
 			long key = Key (_mine, _other);
+			bool solid = !_mine.isTrigger && !_other.isTrigger;
+			if (solid && contact.depth <= 0) {
+				// Touching keeps a contact that has begun; a solid contact begins where the two overlap.
+				if (contacts.Contains (key)) {
+					_now.Add (key);
+				}
+				return;
+			}
 			bool entered = !contacts.Contains (key) && _now.Add (key);
 			_now.Add (key);
-			if (_mine.isTrigger || _other.isTrigger) {
+			if (!solid) {
 				if (entered) {
 					_messages.Add (() => {
 						Send (_mine.gameObject, "OnTriggerEnter2D", _other);
 						Send (_other.gameObject, "OnTriggerEnter2D", _mine);
 					});
 				}
-				return;
-			}
-			if (contact.depth <= 0) {
 				return;
 			}
 			Rigidbody2D otherBody = _other.Body;

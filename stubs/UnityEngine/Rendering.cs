@@ -1,6 +1,6 @@
 // Stand-ins for the engine's cameras, sprites, materials, textures and audio. Nothing is drawn or
 // heard: a camera runs its scripts' OnRenderImage each frame, Blit keeps the material it was given,
-// and what an AudioSource plays is logged through Host.Report.
+// and what an AudioSource plays is logged through Host.Report, one sound after another.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -129,7 +129,9 @@ namespace UnityEngine
 
 		public void PlayOneShot (AudioClip _clip, float _volume)
 		{
-			Host.Report ("audio", string.Format ("played {0} (volume {1:0.##}, pitch {2:0.##})", _clip == null ? "nothing" : _clip.name, _volume, pitch));
+			string earlier;
+			Host.lastActions.TryGetValue ("audio", out earlier);
+			Host.Report ("audio", (earlier == null ? "played " : earlier + ", ") + string.Format ("{0} (volume {1:0.##}, pitch {2:0.##})", _clip == null ? "nothing" : _clip.name, _volume, pitch));
 		}
 	}
 }
