@@ -34,6 +34,7 @@ public static class Program
 				_output.Write (Execute (line));
 			}
 		}
+		Host.ApplicationPause (true);
 		PlayerPrefs.Save ();
 	}
 

@@ -217,6 +217,7 @@ public static class Scene
 		Label (_state.gameOver.HomeButton, 4);
 		Label (_state.gameOver.ShareScoreButton, 3);
 		Label (_state.gameOver.ShareReplayButton, 44);
+		Label (_state.gameOver.newBestShareReplay, 44);
 		Label (_state.gameOver.FreeGiftReadyText, 8);
 		Label (_state.gameOver.WinPrizeReadyText, 9);
 		Label (_state.gameOver.RateUsButtonImage, 10);

@@ -208,6 +208,13 @@ public class GameState : MonoBehaviour
 	void LateUpdate () {
 		ignoreShoot = false;
 	}
+
+	/// <summary>Going to the background keeps what this game has gathered.</summary>
+	void OnApplicationPause (bool _paused) {
+		if (_paused) {
+			SaveBase ();
+		}
+	}
 	#endregion
 
 	#region data
@@ -647,7 +654,6 @@ public class GameState : MonoBehaviour
 		} else if (currentGameState == gameState.ChallengeGame) {
 			RecordBest (ref bestScoreChallenge);
 		}
-		StopRecordingCoroutine ();
 		SaveBase ();
 		GameOverPanel.SetActive (true);
 		pauseButton.SetActive (false);
@@ -657,6 +663,7 @@ public class GameState : MonoBehaviour
 		} else {
 			gameOver.Init (true);
 		}
+		StopRecordingCoroutine ();
 	}
 
 	/// <summary>A new game in the current mode.</summary>
@@ -857,11 +864,15 @@ public class GameState : MonoBehaviour
 		}
 	}
 
-	/// <summary>The main menu; the game left behind counts as over.</summary>
+	/// <summary>The main menu; the game left behind is over: its timer stops and its balls go.</summary>
 	public void Home () {
 		pauseOn = false;
 		Time.timeScale = currentTimeScale;
 		gameOverOn = true;
+		player.levelStarted = false;
+		foreach (GameObject ball in balls) {
+			ball.SetActive (false);
+		}
 		pause.gameObject.SetActive (false);
 		gameOver.gameObject.SetActive (false);
 		GameOverPanel.SetActive (true);
@@ -876,12 +887,15 @@ public class GameState : MonoBehaviour
 		shop.gameObject.SetActive (true);
 	}
 
-	/// <summary>Continue: keeps the selected ball if it is unlocked (the first entry picks at random).</summary>
+	/// <summary>Continue: keeps the selected ball if it is unlocked (the first entry picks at random); a locked current ball goes back to the first.</summary>
 	public void ShopClose () {
 		ShopItem item = shopItems [shop.selectedBallIndex];
 		if (item.unlocked) {
 			randomBall = item.id == 0;
 			currentBallId = randomBall ? RandomUnlockedBall () : item.id;
+			UpdateCurrentBallImage ();
+		} else if (!shopItems [currentBallId].unlocked) {
+			currentBallId = 1;
 			UpdateCurrentBallImage ();
 		}
 		shopOn = false;

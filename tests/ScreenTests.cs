@@ -19,7 +19,7 @@ public class ScreenTests : GameTest
 	}
 
 	[Fact]
-	public void PauseStopsTheGameAndResumeCountsDownBackIntoIt ()
+	public void PauseStopsTheGameResumeCountsDownBackIntoItAndHomeEndsIt ()
 	{
 		Launch ();
 		Shoot ();
@@ -37,6 +37,12 @@ public class ScreenTests : GameTest
 		Assert.Contains ("screens: game", Do ("show"));
 		Wait (1);
 		Assert.True (player.gameTimer < timer);
+		Do ("click GameState.Pause");
+		Do ("click GameState.Home");
+		timer = player.gameTimer;
+		Wait (2);
+		Assert.Equal (timer, player.gameTimer);
+		Assert.DoesNotContain (state.balls, ball => ball.activeSelf);
 	}
 
 	[Fact]
@@ -172,9 +178,12 @@ public class ScreenTests : GameTest
 		Assert.False (Shown (state.shop.purchasePanel));
 
 		Do ("click GameState.ShopClose");
+		Assert.Equal (1, GameState.currentBallId);
 		EndGame ();
 		Assert.True (Shown (state.gameOver.Polaroid));
 		Assert.Same (state.inGamescreenshotRenderTexture, state.gameOver.RawImage.GetComponent<RawImage> ().texture);
+		Launch ();
+		Assert.Equal (1, GameState.currentBallId);
 	}
 
 	[Fact]
@@ -194,9 +203,12 @@ public class ScreenTests : GameTest
 		Do ("click GameState.PlayAgain");
 		Assert.False (state.gameOverOn);
 		Assert.Contains ("screens: game", Do ("show"));
+		Shoot ();
+		Wait (2);
 		state.currentPoints = 9;
 		EndGame ();
 		Assert.Contains ("GameOver/newBestPanel/newBestpointsText: New best!", Do ("show"));
+		Assert.True (Shown (state.gameOver.newBestShareReplay));
 		Do ("click GameOverScript.NewBestScoreClose");
 		Assert.False (Shown (state.gameOver.newBestPanel));
 		Assert.Contains ("GameOver/pointsMainText: 9", Do ("show"));

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -92,6 +93,15 @@ public class StartTests : GameTest
 		Assert.Equal (42, state.totalCoins);
 		Assert.Equal (17, state.bestScoreTimeTrial);
 		Assert.Contains ("screens: game", Do ("show"));
+	}
+
+	[Fact]
+	public void QuitInTheMiddleOfAGameKeepsItsPlayTime ()
+	{
+		Launch ();
+		Program.Run (new StringReader ("tap 300 500\nwait 3\nquit\n"), TextWriter.Null);
+		Launch ();
+		Assert.True (state.totalPlayTime > 2);
 	}
 
 	[Fact]
