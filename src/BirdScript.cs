@@ -19,7 +19,6 @@ public class BirdScript : MonoBehaviour {
 		sr.sprite = sprites [0];
 		life = 0;
 		offset = 0;
-		type = 0;
 	}
 
 	void OnEnable() {

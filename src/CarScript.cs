@@ -13,7 +13,7 @@ public class CarScript : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (transform.localPosition.y < 0) {
+		if (car.transform.localPosition.y < 0) {
 			car.transform.localPosition = new Vector2(car.transform.localPosition.x, Mathf.Lerp(car.transform.localPosition.y, 0, Time.deltaTime * 10));
 		}
 	}

@@ -28,6 +28,7 @@ public class CoinScript : MonoBehaviour {
 		lifeTimer = 0.0f;
 		originalPos = transform.position;
 		radius = GetComponent<CircleCollider2D>().radius * 0.7f;
+		GetComponent<CircleCollider2D>().enabled = true;
 	}
 	void Update () {
 
@@ -66,6 +67,7 @@ public class CoinScript : MonoBehaviour {
 		{
 			GameState.Instance.PlayClipAtPoint(Resources.Load(GameState.sfxPath  + "diamond-pickup-03") as AudioClip, transform.position, 1f, 1.2f);
 			GameState.Instance.totalCoins ++;
+			GetComponent<CircleCollider2D>().enabled = false;
 			StartCoroutine(RemoveCoin ());
 		}
 	}

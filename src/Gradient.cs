@@ -20,6 +20,10 @@ public class Gradient : BaseVertexEffect
 				}
 
 				var count = vertexList.Count;
+				if (count == 0)
+				{
+						return;
+				}
 				// Doesn't account for pivot of other than 0.5. Yet
 				float bottomY = vertexList[0].position.y;		// Bottom most position
 				float topY = vertexList[0].position.y;			// Top most position

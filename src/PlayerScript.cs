@@ -355,6 +355,7 @@ public class PlayerScript : MonoBehaviour
 				yield return null;
 			GameState.Instance.PlayClipAtPoint (Resources.Load (GameState.sfxPath + "diamond-03") as AudioClip, this.transform.position, 1, 1f);
 			//
+			timeStarted = Time.unscaledTime;
 			while (Time.unscaledTime - timeStarted <= duration) {
 				float t = GameState.QuadEaseOut (Time.unscaledTime - timeStarted, 0, 1, duration);
 				wordLetters [_letterId].transform.localScale = Vector2.Lerp (startScale, new Vector2(0, startScale.y), t);
@@ -866,7 +867,7 @@ public class PlayerScript : MonoBehaviour
 					flagFound = true;
 					firstPointOnFlag = newPos;
 					//
-					if (aimDirection.y < 0 && nonTriggerColliderName.Equals ("boundary01") || nonTriggerColliderName.Equals ("boundary02")) {
+					if (aimDirection.y < 0 && (nonTriggerColliderName.Equals ("boundary01") || nonTriggerColliderName.Equals ("boundary02"))) {
 						Vector2 boudaryPos = Vector2.zero;
 						if (nonTriggerColliderName.Equals ("boundary01"))
 							boudaryPos = (Vector2)basket.GetComponent<BasketScript> ().boundary1.transform.position;

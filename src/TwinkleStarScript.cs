@@ -49,7 +49,7 @@ public class TwinkleStarScript : MonoBehaviour {
                 spriteAdd = -1;
             }
             else if(spriteId < 0) {
-                spriteId = 1;
+                spriteId = 0;
                 spriteAdd = 1;
                 gameObject.SetActive(false);
             }

@@ -37,7 +37,7 @@ public class UIMainMenuScript : MonoBehaviour {
 		float f = GameState.Instance.totalPlayTime;
 		coinsText.GetComponent<Text>().text = GameState.Instance.totalCoins.ToString();
 		playTimeText.GetComponent<Text>().text = string.Format(GameState.GetLocalisedString(6) + " {0:00}:{1:00}:{2:00}", 
-		                                                       Mathf.Floor (f / 3600), Mathf.Floor ((f - Mathf.Floor (f / 3600) * 3600) / 60), (f % 60));
+		                                                       Mathf.Floor (f / 3600), Mathf.Floor ((f - Mathf.Floor (f / 3600) * 3600) / 60), Mathf.Floor (f % 60));
 		
 		if (!GameState.Instance.firstWinPrize && GameState.Instance.firstShop)
 		{

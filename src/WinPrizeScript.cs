@@ -453,6 +453,7 @@ public class WinPrizeScript : MonoBehaviour {
 			confetti[i].GetComponent<Image>().sprite = sprite;
 		}
 		
+		confettiInited = true;
 		lastConfettiTime = Time.time;
 		screenSize = GameState.Instance.UIGame.GetComponent<RectTransform>().sizeDelta * 0.9f;
 	}

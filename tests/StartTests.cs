@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The start's jobs: launch, the intro, shooting, the end of a time trial, saved progress, the scene's life.</summary>
@@ -15,6 +17,7 @@ public class StartTests : GameTest
 		Assert.Contains ("GameIntro/startButton: Play", screen);
 		Assert.Contains ("GameIntro/gameLogo:", screen);
 		Assert.True (state.gameIntroOn);
+		state.gameIntro.gameLogo.GetComponent<Gradient> ().ModifyVertices (new List<UIVertex> ());
 	}
 
 	[Fact]
