@@ -39,7 +39,7 @@ public class BallFloatParticle : MonoBehaviour
         lifeTimer = 0;
 
 		// Set velocity depending on setting 'velocityType'
-		if (velocityType == global::velocityType.UpOnly) {
+		if (velocityType == velocityType.UpOnly) {
 			velocity = new Vector3 (0f, Random.Range (1f, 2f), 0f) * 1f;
 		} else if (velocityType == velocityType.UpWideSmallPush) {
 			velocity = new Vector3 (Mathf.Sign (Random.Range (-1f, 1f)) * Random.Range (0.3f, 3f), Random.Range (1f, 2f), 0f) * 1f;

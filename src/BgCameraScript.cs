@@ -11,17 +11,12 @@ public class BgCameraScript : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
 
-		float ss = Screen.height;
-
 		float requestedHeight = 227;
 
-		float scale = ss/requestedHeight;
-
-		mainCameraScale = scale;
+		mainCameraScale = Screen.height/requestedHeight;
 		
 		unitsPerPixel = 1 / textureSize;
-		float w = mainCameraScale;
-		Camera.main.orthographicSize = Screen.height / 2f * unitsPerPixel / w;
+		Camera.main.orthographicSize = Screen.height / 2f * unitsPerPixel / mainCameraScale;
 	}
 		
 	// Use this for initialization

@@ -39,7 +39,7 @@ public class CatScript : MonoBehaviour {
 			screaming = true;
 			screamTimer = Random.Range(1f, 2f);
 			float vol = 0.1f + (other.gameObject.GetComponent<BallScript>().scored ? 0f : 0.2f);
-			GameState.Instance.PlayClipAtPoint(Resources.Load(GameState.sfxPath + "cat-" + "" + string.Format("{0:D2}", Random.Range(1, 4))) as AudioClip, transform.position, 1, vol);
+			GameState.Instance.PlayClipAtPoint(Resources.Load(GameState.sfxPath + "cat-" + string.Format("{0:D2}", Random.Range(1, 4))) as AudioClip, transform.position, 1, vol);
 		}
 	}
 }

@@ -29,7 +29,7 @@ public class MainCameraScript : MonoBehaviour {
 
 	void Awake()
 	{
-		mainCameraScale = (float)Screen.height/227f;
+		mainCameraScale = Screen.height/227f;
 
 		unitsPerPixel = 1f / textureSize;
 

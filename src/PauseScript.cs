@@ -51,13 +51,13 @@ public class PauseScript : MonoBehaviour {
 
 			if (Time.unscaledTime-resumeStart <= resumeCount)
 			{
-				int num =  Mathf.CeilToInt(resumeCount - Mathf.FloorToInt(Time.unscaledTime-resumeStart));
+				int digit =  Mathf.CeilToInt(resumeCount - Mathf.FloorToInt(Time.unscaledTime-resumeStart));
 
-				PausedText.GetComponent<Text>().text = num.ToString();
-				if (resumeDigit!=num)
+				PausedText.GetComponent<Text>().text = digit.ToString();
+				if (resumeDigit!=digit)
 				{
 					GameState.Instance.PlayClipAtPoint (Resources.Load (GameState.sfxPath + "button-up") as AudioClip, this.transform.position, 1f, 1f);
-					resumeDigit = num;
+					resumeDigit = digit;
 				}
 				
 			}

@@ -8,15 +8,13 @@ public class UICameraScript : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        float v = Screen.height / 227f;
-        mainCameraScale = v;
+        mainCameraScale = Screen.height / 227f;
 
         unitsPerPixel = 1f / textureSize;
 
-        float k = mainCameraScale;
         // Screen height cancels out: size is always 227/64 ≈ 3.55, so 227 texels fill the view
         // vertically.
-        Camera.main.orthographicSize = Screen.height / 2f * unitsPerPixel / k;
+        Camera.main.orthographicSize = Screen.height / 2f * unitsPerPixel / mainCameraScale;
     }
 
     // Update is called once per frame
