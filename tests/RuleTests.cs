@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rules GameState adds that the jobs rest on.</summary>
+/// <summary>The rules of GameState that play rests on.</summary>
 public class RuleTests : GameTest
 {
 	[Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The start's jobs: launch, the intro, shooting, the end of a time trial, saved progress, the scene's life.</summary>
+/// <summary>The start: launch, the intro, shooting, the end of a time trial, saved progress, the scene's life.</summary>
 public class StartTests : GameTest
 {
 	[Fact]
